@@ -1,0 +1,10 @@
+namespace LostInBardo
+{
+	using UnityEngine;
+	/// <summary>
+	/// Behaves exactly as ItemInteractive.
+	/// </summary>
+	public class CookNPC : ItemInteractive
+	{
+	}
+}
