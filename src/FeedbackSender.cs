@@ -13,6 +13,9 @@ namespace LostInBardo
         [SerializeField]
         private Button _button;
 
+        [SerializeField]
+        private string _url = "http://203.0.113.10:3000/newfeedback";
+
         private bool _mouseOver;
 
         public void SendEmail()
@@ -49,7 +52,7 @@ namespace LostInBardo
             _button.enabled = false;
             WWWForm form = new WWWForm();
             form.AddField("feedback", _input.text);
-            WWW www = new WWW("http://203.0.113.10:3000/newfeedback", form);
+            WWW www = new WWW(_url, form);
             yield return www;
             // The form closes once the request completes, whatever its outcome.
             GameManager.InterfaceManager.ToggleFeedback(false);

@@ -24,6 +24,8 @@ namespace LostInBardo
 
         private void Start ()
         {
+            // The root with the player, the interface and the managers outlives the scene loads.
+            DontDestroyOnLoad(gameObject);
             // Player and inventory stay hidden while localisation starts and the first scene
             // loads.
             GameManager.PlayerController.SetActive(false);

@@ -31,7 +31,7 @@ namespace LostInBardo
 			// hand is cleared only if that move succeeds.
 			if (GameManager.InterfaceManager.CurrentlyDraggedCount > 1)
 			{
-				if (GameManager.InterfaceManager.MoveToInventory (itemToAdd) == InventoryResult.Success)
+				if (GameManager.InterfaceManager.MoveToInventory (itemToAdd) == PutToInventoryResult.Success)
 				{
 					GameManager.InterfaceManager.RemoveItemFromHand (false);
 				}

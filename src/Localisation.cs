@@ -16,7 +16,7 @@ namespace LostInBardo
 		public static void Init()
 		{
 			// Enum.Parse throws if the stored locale name is no longer a Locale member.
-			var locale = (Locale)Enum.Parse(typeof(Locale), PlayerPrefs.GetString("locale", Locale.EN.ToString()), false);
+			var locale = (Locale)Enum.Parse(typeof(Locale), PlayerPrefs.GetString("locale", Locale.Eng.ToString()), false);
 			InitWithLocale(locale);
 		}
 
