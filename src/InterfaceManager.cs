@@ -291,13 +291,12 @@ namespace LostInBardo {
         
         public static bool IsInPolygon(Vector2[] poly, Vector2 point) {
             // Each entry is the cross product of the edge from poly[i] to poly[i+1] with the
-            // vector from poly[i] to the point, so the list has one entry fewer than the polygon
-            // has vertices and the closing edge back to poly[0] is not tested.
-            List<float> pos = poly.Skip(1).Select((p, i) => (point.y - poly[i].y) * (p.x - poly[i].x) - (point.x - poly[i].x) * (p.y - poly[i].y)).ToList();
-            // A zero cross product means the point lies on the line through an edge, and that
-            // alone returns true.
-            if (pos.Any(p => p == 0))
-                return true;
+            // vector from poly[i] to the point, one entry per edge, the closing edge back to
+            // poly[0] included.
+            List<float> pos = poly.Skip(1).Append(poly[0]).Select((p, i) => (point.y - poly[i].y) * (p.x - poly[i].x) - (point.x - poly[i].x) * (p.y - poly[i].y)).ToList();
+            // A zero cross product means the point lies on the line through an edge; that edge
+            // is left out and the others decide.
+            pos.RemoveAll(p => p == 0);
             // The point counts as inside only while every edge keeps the same sign; a single sign
             // change between neighbours returns false, so this holds only for convex polygons.
             for (int i = 1; i < pos.Count(); i++) {
@@ -495,9 +494,6 @@ namespace LostInBardo {
                     _mainBubble.rectTransform.anchoredPosition = new Vector2(Mathf.Clamp(worldObjectScreenPosition.x, -xPositionLimit, xPositionLimit), worldObjectScreenPosition.y);
                     yield return null;
                 }
-                // The loop only moves on to the next phrase when the current one was skipped; a
-                // phrase that runs its full time ends the whole sequence.
-                if (!_skipTextBubble) break;
             }
             _mainBubble.text = string.Empty;
             // If an event started while the bubble was showing, the event keeps its blocking

@@ -32,6 +32,9 @@ namespace LostInBardo
 
                 _inventory[cellData.Cell].AddItem(item, cellData.Count > 0 ? cellData.Count : 1, false);
             }
+
+            // Shows the inventory again on the current page only.
+            StartCoroutine(InventoryReset());
         }
     }
 }

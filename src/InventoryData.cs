@@ -166,7 +166,7 @@ namespace LostInBardo
                 {
                     GameManager.InterfaceManager.wasDragged = false;
                     int count = cell.Count;
-                    cell.RemoveItem();
+                    cell.RemoveItem(true);
                     GameManager.InterfaceManager.AddItemInHand(currentCellItem, count);
                     GameManager.SoundDispatcher.PlaySound("Inventory_PickItemFromInventory");
                 }
@@ -187,7 +187,7 @@ namespace LostInBardo
                 GameManager.InterfaceManager.wasDragged = true;
                 cell.AddItem(currentlyDragged, GameManager.InterfaceManager.CurrentlyDraggedCount);
                 GameManager.SoundDispatcher.PlaySound("Inventory_DropItem");
-                GameManager.InterfaceManager.RemoveItemFromHand();
+                GameManager.InterfaceManager.RemoveItemFromHand(true);
             }
             else if (currentCellItem && GameManager.InterfaceManager.CurrentlyDragged != null)
             {
@@ -246,7 +246,7 @@ namespace LostInBardo
                 else if (cell.Item == GameManager.InterfaceManager.CurrentlyDragged)
                 {
                     cell.AddItem(GameManager.InterfaceManager.CurrentlyDragged, GameManager.InterfaceManager.CurrentlyDraggedCount);
-                    GameManager.InterfaceManager.RemoveItemFromHand();
+                    GameManager.InterfaceManager.RemoveItemFromHand(true);
                 }
                 else
                 {
@@ -291,9 +291,9 @@ namespace LostInBardo
 
         public void RemoveEmptyGroups()
         {
-            // Removing a group shortens _cellGroups while the loop runs, so the group that moves
-            // into index ind is not checked on this pass.
-            for (int ind = 0; ind < _cellGroups.Count; ind++)
+            // After a removal the group that moves into index ind is checked next; the last group
+            // always stays.
+            for (int ind = 0; ind < _cellGroups.Count && _cellGroups.Count > 1; ind++)
             {
                 var cells = _inventory.Where(inventoryCell => inventoryCell.CellGroup == ind).ToList();
                 // A group with no cells counts as empty.
@@ -323,6 +323,7 @@ namespace LostInBardo
                     // below zero.
                     ChangeOffset(_offset - _visibleCellsCount);
                     Destroy(group.gameObject);
+                    ind--;
                 }
             }
 

@@ -23,12 +23,11 @@ namespace LostInBardo
                 var composed = false;
                 foreach (var itm in GameManager.InventoryData.Items)
                 {
-                    // The loop does not break, so composed holds only the result for the last
-                    // recipe checked, and an earlier match can still show the refusal phrase.
                     composed = itm.IsCookedFromItems(inHandItem, this);
                     if (composed)
                     {
                         TryToStoreItem(itm);
+                        break;
                     }
                 }
                 if (!composed)

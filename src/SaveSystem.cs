@@ -219,7 +219,10 @@ namespace LostInBardo
                     continue;
                 }
 
-                objectInScene.OnLoad(savedValue);
+                // An entry with no saved values (as ModifyAutoSave makes for a scene not yet
+                // visited) only sets Enabled; OnLoad would read keys it lacks.
+                if ((savedValue.Integers?.Count ?? 0) + (savedValue.Bools?.Count ?? 0) + (savedValue.Strings?.Count ?? 0) > 0)
+                    objectInScene.OnLoad(savedValue);
                 objectInScene.gameObject.SetActive(savedValue.Enabled);
                 // A zero vector or all-zero quaternion counts as "not stored" and leaves the
                 // transform alone, so an object truly at the origin or with scale zero is not
@@ -396,15 +399,15 @@ namespace LostInBardo
                 PlayerPrefs.GetString(Saveslist, string.Empty).Split(new[] {ListSplit}, StringSplitOptions.RemoveEmptyEntries)
                     .ToList();
 
-            // Every listed key is read with its stored prefix; reading stops at the first empty
-            // entry, so later saves in the list are not loaded.
+            // Every listed key is read with its stored prefix; an empty entry is passed over and
+            // the saves listed after it are still loaded.
             foreach (var saveFile in saveList)
             {
                 var saveData = PlayerPrefs.GetString(saveFile, string.Empty);
                 if (string.IsNullOrEmpty(saveData))
                 {
                     Debug.LogError("Save file is empty");
-                    break;
+                    continue;
                 }
                 var save = JsonNode.ParseJsonString(saveData);
                 var saveFile1 = new SaveFile {Version = new VersionInfo()};
@@ -418,10 +421,9 @@ namespace LostInBardo
                     saveFile1.Version.Build = Convert.ToInt32(version[2]);
                 }
 
-                // Drops any save whose major or minor number is below the running build's, so a
-                // major bump alone also drops saves of a higher minor: file 2|0|x under build 1|3
-                // is skipped because 0 < 3.
-                if (saveFile1.Version.Major < _versionInfo.Major || saveFile1.Version.Minor < _versionInfo.Minor)
+                // Drops only saves older than the running build: a lower major, or the same major
+                // and a lower minor; file 2|0|x under build 1|3 is kept.
+                if (saveFile1.Version.Major < _versionInfo.Major || saveFile1.Version.Major == _versionInfo.Major && saveFile1.Version.Minor < _versionInfo.Minor)
                     //skip older save files
                     continue;
 

@@ -36,9 +36,9 @@ namespace LostInBardo
 
 		/// <summary>
 		/// Each frame every action is checked in order: it starts once currentTime reaches its
-		/// StartTime, is updated while playing (which may hold or move currentTime), and stops once
-		/// currentTime reaches its EndTime. Time grows by Time.deltaTime, so it stands still while
-		/// the game is paused.
+		/// StartTime, is updated in the frames after while playing (which may hold or move
+		/// currentTime), and stops once currentTime reaches its EndTime. Time grows by
+		/// Time.deltaTime, so it stands still while the game is paused.
 		/// </summary>
 		private IEnumerator Timeline (EventAction[] actions, Action onFinish)
 		{
@@ -56,13 +56,13 @@ namespace LostInBardo
 			{
 				foreach (EventAction action in actions)
 				{
+					// An action is first updated in the frame after it starts.
 					if (!started.Contains (action) && currentTime >= action.StartTime)
 					{
 						started.Add (action);
 						action.StartAction (currentTime);
 					}
-
-					if (action.NowPlaying)
+					else if (action.NowPlaying)
 					{
 						action.UpdateAction (ref currentTime);
 					}

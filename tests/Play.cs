@@ -37,6 +37,28 @@ namespace Tests
             Start(registerMore);
         }
 
+        /// <summary>Registers a level of the test's own and goes there as a door does.</summary>
+        protected static void EnterLevel(string name, Action build)
+        {
+            EngineHost.RegisterScene(name, build);
+            GameManager.SceneSwitcher.SwitchLevel(name);
+            EngineHost.Run(3f);
+        }
+
+        /// <summary>Runs frames until the condition holds, at most the given seconds; returns whether it held.</summary>
+        protected static bool RunUntil(Func<bool> condition, float seconds = 10f)
+        {
+            for (var t = 0f; t < seconds; t += EngineHost.StepSeconds)
+            {
+                if (condition()) return true;
+                EngineHost.Frame();
+            }
+            return condition();
+        }
+
+        /// <summary>An item of InventoryData.Items by id.</summary>
+        protected static ItemInteractive Template(string id) => World.Items[id];
+
         public void Dispose()
         {
             if (Directory.Exists(Prefs)) Directory.Delete(Prefs, true);

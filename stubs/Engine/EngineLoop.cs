@@ -42,7 +42,11 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var go in AllObjects) go._destroyed = true;
+            foreach (var go in AllObjects)
+            {
+                go._destroyed = true;
+                foreach (var c in go._components) c._destroyed = true;
+            }
             foreach (var a in Assets) a._destroyed = true;
             AllObjects = new List<GameObject>();
             Assets = new List<Object>();

@@ -112,15 +112,9 @@ namespace FeedbackServerStandIn
         {
             var request = context.Request;
             var response = context.Response;
-            if (request.Url.AbsolutePath != FeedbackPath)
+            if (request.Url.AbsolutePath != FeedbackPath || request.HttpMethod != "POST")
             {
                 Respond(response, 404, "not found");
-                return;
-            }
-
-            if (request.HttpMethod != "POST")
-            {
-                Respond(response, 405, "method not allowed");
                 return;
             }
 
