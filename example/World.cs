@@ -128,6 +128,14 @@ namespace Example
         /// <summary>Every level opened on its own goes back to the boot scene.</summary>
         public static void LevelCommon() => Obj("StartFromLoadingScene").AddComponent<StartFromLoadingScene>();
 
+        /// <summary>What every level has: the way back to the boot scene, the ground and the spawn points.</summary>
+        public static SceneSettings Level(params (string fromScene, Vector2 at)[] spawns)
+        {
+            LevelCommon();
+            Ground(-10, -4, 10, 1);
+            return Settings(new Vector2(0, -2), spawns);
+        }
+
         public static RuntimeAnimatorController Controller(string[] states, string[] triggers, string[] bools)
         {
             var controller = new RuntimeAnimatorController();
@@ -445,9 +453,7 @@ namespace Example
 
         static void BuildMainScene()
         {
-            LevelCommon();
-            Ground(-10, -4, 10, 1);
-            Settings(new Vector2(0, -2), (CellarScene, new Vector2(-7, -2)));
+            Level((CellarScene, new Vector2(-7, -2)));
 
             var stone = Item<ItemInteractive>("Stone", "02_Kit_Stone", -4, -1, true);
             stone.HowMany = 2;
@@ -472,9 +478,7 @@ namespace Example
 
         static void BuildCellar()
         {
-            LevelCommon();
-            Ground(-10, -4, 10, 1);
-            Settings(new Vector2(0, -2), (MainScene, new Vector2(6, -2)));
+            Level((MainScene, new Vector2(6, -2)));
             Door<EnterTheDoor>("KitchenDoor", "07_Kit_Door_Kitchen", MainScene, 8, -2);
         }
 

@@ -221,7 +221,7 @@ namespace LostInBardo
 
                 // An entry with no saved values (as ModifyAutoSave makes for a scene not yet
                 // visited) only sets Enabled; OnLoad would read keys it lacks.
-                if ((savedValue.Integers?.Count ?? 0) + (savedValue.Bools?.Count ?? 0) + (savedValue.Strings?.Count ?? 0) > 0)
+                if (savedValue.Integers?.Count > 0 || savedValue.Bools?.Count > 0 || savedValue.Strings?.Count > 0)
                     objectInScene.OnLoad(savedValue);
                 objectInScene.gameObject.SetActive(savedValue.Enabled);
                 // A zero vector or all-zero quaternion counts as "not stored" and leaves the

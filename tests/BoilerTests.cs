@@ -28,9 +28,6 @@ namespace Tests
         {
             EnterLevel("Kitchen", () =>
             {
-                LevelCommon();
-                Ground(-10, -4, 10, 1);
-                Settings(new Vector2(0, -2));
                 Item<ItemInteractive>("Stones", "02_Kit_Stone", -6, 3, true).HowMany = 3;
                 Item<ItemInteractive>("Sticks", "03_Kit_Stick", -4, 3, true).HowMany = 3;
                 Item<ItemInteractive>("Sling", "04_Kit_Sling", -2, 3, true);

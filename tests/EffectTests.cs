@@ -9,9 +9,6 @@ namespace Tests
     {
         static void Garden()
         {
-            LevelCommon();
-            Ground(-10, -4, 10, 1);
-            Settings(new Vector2(0, -2));
             var zone = Obj("Zone", null, 3, -2);
             var box = zone.AddComponent<BoxCollider2D>();
             (box.isTrigger, box.size) = (true, new Vector2(1, 3));
@@ -46,7 +43,7 @@ namespace Tests
         public void SceneEffects_FadeZonesAndEffectsFollowThePlayerAndThePointer()
         {
             Start();
-            EngineHost.RegisterScene("Garden", Garden);
+            EngineHost.RegisterScene("Garden", () => { Level(); Garden(); });
             GameManager.SceneSwitcher.SwitchLevel("Garden");
             Assert.True(RunUntil(() => Ui.Fade.Alpha == 1));
             Assert.True(RunUntil(() => EngineHost.ActiveScene == "Garden" && Ui.Fade.Alpha == 0));

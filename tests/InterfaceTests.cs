@@ -93,8 +93,6 @@ namespace Tests
 
             EnterLevel("Gallery", () =>
             {
-                World.LevelCommon();
-                World.Ground(-10, -4, 10, 1);
                 var map = World.Item<ItemPoster>("Map", "01_Kit_DemoNote", 2, 0);
                 EngineHost.Set(map, "Poster", EngineHost.Prefab(() => World.UiObj("MapPoster", null)));
             });

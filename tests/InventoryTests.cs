@@ -98,9 +98,6 @@ namespace Tests
             Start();
             EnterLevel("WillardLevel", () =>
             {
-                World.LevelCommon();
-                World.Ground(-10, -4, 10, 1);
-                World.Settings(new Vector2(0, -2));
                 var willard = World.Item<Willard>("Willard", "09_Kit_Willard", 0, 3);
                 willard.BottleOldWine = Template("01_Kit_DemoNote");
                 EngineHost.Set(willard, "Scenarios", Enumerable.Range(0, 3).Select(i => willard.gameObject.AddComponent<Scenario>()).ToList());

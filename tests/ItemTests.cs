@@ -14,9 +14,6 @@ namespace Tests
             Start();
             EnterLevel("ItemLevel", () =>
             {
-                World.LevelCommon();
-                World.Ground(-10, -4, 10, 1);
-                World.Settings(new Vector2(0, -2));
                 World.Item<ItemInteractive>("Stones", "02_Kit_Stone", -6, 3, true).HowMany = 5;
                 World.Item<ItemInteractive>("Sticks", "03_Kit_Stick", -3, 3, true).HowMany = 5;
                 World.Item<ItemInteractive>("Bush", "08_Kit_Bush", 0, 3);

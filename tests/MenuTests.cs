@@ -57,7 +57,7 @@ namespace Tests
         public void MainMenu_SaveIsOnElsewhereAndOffDuringAnEvent()
         {
             Start();
-            EnterLevel("Quiet", () => { World.LevelCommon(); World.Ground(-10, -4, 10, 1); });
+            EnterLevel("Quiet", () => { });
             EngineHost.Key(KeyCode.Escape);
             Assert.True(Find("SaveButton").GetComponent<Button>().interactable);
             EngineHost.Key(KeyCode.Escape);
@@ -130,9 +130,6 @@ namespace Tests
             AudioMixerSnapshot main = new AudioMixerSnapshot { audioMixer = World.Mixer }, quiet = new AudioMixerSnapshot { audioMixer = World.Mixer };
             EnterLevel("Sounds", () =>
             {
-                World.LevelCommon();
-                World.Ground(-10, -4, 10, 1);
-                World.Settings(new Vector2(0, -2));
                 Sound(World.Obj("Chime"), "PageOpen", 1);
                 var bell = World.Obj("Bell", null, 4, 0, -1);
                 bell.AddComponent<BoxCollider2D>();

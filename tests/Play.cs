@@ -37,10 +37,14 @@ namespace Tests
             Start(registerMore);
         }
 
-        /// <summary>Registers a level of the test's own and goes there as a door does.</summary>
+        /// <summary>Registers a level of the test's own (with what every level has) and goes there as a door does.</summary>
         protected static void EnterLevel(string name, Action build)
         {
-            EngineHost.RegisterScene(name, build);
+            EngineHost.RegisterScene(name, () =>
+            {
+                World.Level();
+                build();
+            });
             GameManager.SceneSwitcher.SwitchLevel(name);
             EngineHost.Run(3f);
         }

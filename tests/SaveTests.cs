@@ -120,7 +120,6 @@ namespace Tests
             Go("CellarDoor", World.CellarScene);
             EnterLevel("Tinted", () =>
             {
-                World.Ground(-10, -4, 10, 1);
                 var tint = World.Obj("Tint", null, 1, 1);
                 tint.AddComponent<SpriteRenderer>().color = new Color(1, 0.5f, 0, 1);
                 EngineHost.Set(tint.AddComponent<SaveableItem>(), "_restoreColor", true);

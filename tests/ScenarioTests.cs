@@ -69,9 +69,6 @@ namespace Tests
             Start();
             EnterLevel("Stage", () =>
             {
-                LevelCommon();
-                Ground(-10, -4, 10, 1);
-                Settings(new Vector2(0, -2));
                 var npc = Obj("Npc", null, 4, -1);
                 var wave = ScriptableObject.CreateInstance<StartScenarioState>();
                 npc.AddComponent<Animator>().runtimeAnimatorController = Controller(new[] { "Idle" }, new[] { "Wave" }, new[] { "Talking" })
