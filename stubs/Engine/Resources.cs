@@ -94,9 +94,17 @@ namespace UnityEngine
             Overwrite(doc.RootElement, objectToOverwrite);
         }
 
-        internal static Type FindType(string fullName) =>
-            AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(fullName)).FirstOrDefault(t => t != null)
-            ?? throw new InvalidOperationException("No class " + fullName);
+        static IEnumerable<Type> Types(Assembly assembly)
+        {
+            try { return assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
+
+        /// <summary>A class by its full name, or by its name alone.</summary>
+        internal static Type FindType(string name) =>
+            AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types)
+                .FirstOrDefault(t => t.FullName == name || t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t))
+            ?? throw new InvalidOperationException("No class " + name);
 
         static IEnumerable<FieldInfo> Fields(Type type)
         {
