@@ -100,6 +100,11 @@ namespace Tests
             EngineHost.Frame();
             Assert.True(Find("MapPoster").activeSelf);
             Assert.True(Find("DimBackground").activeSelf);
+            EngineHost.Click(900, 150);
+            EngineHost.Run(0.2f);
+            ClickCell(1, 1);
+            EngineHost.Frame();
+            Assert.True(Find("DemoNotePoster").activeSelf);
         }
 
         [Fact]
@@ -122,7 +127,7 @@ namespace Tests
             var box = World.Boxes(World.Obj("Box"), World.Box("ItemMax"));
             var lines = new[] { L("ItemMax_1"), L("ItemMax_2") };
             Assert.Equal(lines, box.GetAllKeys("ItemMax"));
-            Assert.Contains(box.GetRandomString("ItemMax"), lines);
+            Assert.Equal(lines.OrderBy(l => l), Enumerable.Range(0, 20).Select(_ => box.GetRandomString("ItemMax")).Distinct().OrderBy(l => l));
             Assert.Contains(box.GetRandomString(), lines);
             Assert.Equal(lines[0], box.GetNextString());
 

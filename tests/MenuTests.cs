@@ -146,13 +146,13 @@ namespace Tests
             Assert.Contains(("sfx_click", 0.8f, 1f), EngineHost.SoundsPlayed);
             EngineHost.Run(3f);
             Assert.Same(quiet, World.Mixer.CurrentSnapshot);
-            foreach (var x in new[] { 0, -6 })
+            foreach (var (x, now) in new[] { (0, quiet), (-6, main), (0, main), (-6, quiet) })
             {
                 var p = World.ScreenPoint(new Vector3(x, -2));
                 EngineHost.Click(p.x, p.y);
                 EngineHost.Run(3f);
+                Assert.Same(now, World.Mixer.CurrentSnapshot);
             }
-            Assert.Same(main, World.Mixer.CurrentSnapshot);
         }
 
         [Fact]
@@ -163,7 +163,7 @@ namespace Tests
             sounds.SoundsVolume = 0.5f;
             sounds.PlaySound("PageClose");
             sounds.PlaySound("PageClose");
-            Assert.Equal(("sfx_page_close", 0.35f, 0.95f), EngineHost.SoundsPlayed.Last());
+            Assert.All(EngineHost.SoundsPlayed.TakeLast(2), p => Assert.Equal(("sfx_page_close", 0.35f, 0.95f), p));
             Assert.Single(sounds.GetComponents<AudioSource>(), s => s.clip.name == "sfx_page_close");
 
             var radio = World.Obj("Radio").AddComponent<AudioSource>();

@@ -43,6 +43,7 @@ namespace Tests
             ClickOn("Stick");
             EngineHost.Run(4f);
             Go("CellarDoor", World.CellarScene, 1);
+            Player.Animator.SetTrigger("StartWarmUpHands");
 
             EngineHost.PressButton("NewGameButton");
 
@@ -54,6 +55,7 @@ namespace Tests
             Assert.Equal(new[] { "01_Kit_DemoNote", "" }, Cells.Take(2));
             Assert.True(Find("Stick").activeSelf);
             Assert.True(Player.Animator.GetCurrentAnimatorStateInfo(0).IsName("idle"));
+            Assert.False(Player.Animator.IsTriggerSet("StartWarmUpHands"));
             PointAt(Find("LoadingDoor"));
             Assert.Equal(L("LoadingDoor_Close"), Text("DescriptionName"));
         }
@@ -94,6 +96,8 @@ namespace Tests
             Go("KitchenDoor", World.MainScene);
             ClickOn("Stick");
             EngineHost.Run(4f);
+            Go("CellarDoor", World.CellarScene);
+            Go("KitchenDoor", World.MainScene);
 
             EngineHost.Key(KeyCode.Escape);
             EngineHost.PressButton("LoadButton");
