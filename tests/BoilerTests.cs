@@ -120,6 +120,7 @@ namespace Tests
             ClickOn("Handle");
             Assert.True(RunUntil(() => Said == L("ClearBoiler_1")));
             Assert.Equal("", _pot.Item_description_Override);
+            Assert.Equal(L(stew.Name), Drop(2, 2));
 
             _pot.Boiling = 3;
             EngineHost.Frame();

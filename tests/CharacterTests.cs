@@ -26,8 +26,8 @@ namespace Tests
                 var ask = State("Ask");
                 (ask.StatesOnItemsKeys, ask.StatesOnItemsValues, ask.StatesOnItemsRemove) = (new List<BaseItem> { stone }, new List<string> { "Thanks" }, new List<bool> { true });
                 (ask.DoExecuteStateOnClick, ask.ExecuteStateOnClick) = (true, "Check");
-                var thanks = State("Thanks", Says("02_Kit_Stone_OnTaken_1"));
-                (thanks.SetVariable, thanks.VariableName, thanks.VariableValue) = (true, "paid", 1);
+                var thanks = State("Thanks", Says("02_Kit_Stone_OnTaken_1"), "Check");
+                (thanks.SetVariable, thanks.VariableName, thanks.VariableValue, thanks.ExecuteNextStateImmediately) = (true, "paid", 1, true);
                 var check = ScriptableObject.CreateInstance<ConditionalState>();
                 (check.Name, check.Scenario, check.VarName, check.VarCondition, check.ConditionTrueState, check.ConditionFalseState) =
                     ("Check", Says("ItemMax_1"), "paid", 1, "Bye", "Nag");
@@ -73,7 +73,7 @@ namespace Tests
             Assert.Equal(Lines(Welcome, "02_Kit_Stone_OnTaken_2"), Listen(3));
             ClickCell(2);
             ClickOn("Guard");
-            Assert.Equal(Lines(Welcome, "02_Kit_Stone_OnTaken_1"), Listen(3));
+            Assert.Equal(Lines(Welcome, "02_Kit_Stone_OnTaken_1", "ItemMax_2"), Listen(4));
             Assert.Equal(2, Ui.CurrentlyDraggedCount);
             ClickCell(2);
             ClickOn("Guard");
@@ -148,6 +148,10 @@ namespace Tests
             Assert.Equal(Lines("ChickWithEgg_1"), Listen(3.5f));
             ClickOn("Hen");
             Assert.Equal(Lines("CantTakeIt_1"), Listen(1.5f));
+            ClickCell(2);
+            ClickOn("Hen");
+            Assert.Equal(Lines("I_Cant_Do_It_1"), Listen(3.5f));
+            ClickCell(2);
             ClickCell(4);
             ClickOn("Hen");
             Assert.Equal(Lines("CantTakeIt_2"), Listen(1.5f));
@@ -182,6 +186,10 @@ namespace Tests
             Assert.Equal(Lines("SomethingNotReadyExamine_1"), Listen(1.5f));
             Assert.Equal(2, Ui.CurrentlyDraggedCount);
             ClickCell(2);
+            ClickCell(3);
+            ClickOn("Willard");
+            Assert.Equal(Lines("SomethingNotReady_2"), Listen(1.5f));
+            ClickCell(3);
             ClickCell(4);
             ClickOn("Willard");
             Assert.Equal(Lines("I_Cant_Do_It_1"), Listen(3.5f));

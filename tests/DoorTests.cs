@@ -24,7 +24,8 @@ namespace Tests
             ClickOn("Stone");
             EngineHost.Run(4f);
 
-            ClickOn("CellarDoor");
+            var edge = World.ScreenPoint(new Vector2(-7.7f, -1.7f));
+            EngineHost.Click(edge.x, edge.y);
             Assert.Equal(new Vector2(-8, -2), Player.TargetPos);
             Assert.True(RunUntil(() => Ui.Fade.Alpha > 0.8f));
             Assert.Equal(World.MainScene, EngineHost.ActiveScene);

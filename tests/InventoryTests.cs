@@ -17,14 +17,18 @@ namespace Tests
         public void Inventory_CellsTakeDropSwapPutBackDescribeAndExamine()
         {
             Start();
-            Inventory.LoadInventory(new[] { new InventoryCellData { Item = "01_Kit_DemoNote" }, new InventoryCellData { Cell = 1, Item = "02_Kit_Stone", Count = 2 } });
+            Inventory.LoadInventory(new[] { new InventoryCellData { Item = "01_Kit_DemoNote" }, new InventoryCellData { Cell = 1, Item = "02_Kit_Stone", Count = 2 }, new InventoryCellData { Cell = 2, Item = "02_Kit_Stone" } });
             ClickCell(2);
             Assert.Equal("02_Kit_Stone", Hand);
             Assert.Equal((0, 2), (Cell(2).Count, Ui.CurrentlyDraggedCount));
             ClickCell(5);
             Assert.Null(Hand);
             Assert.Equal(2, Cell(5).Count);
-            Assert.Equal(new[] { "01_Kit_DemoNote", "", "", "", "02_Kit_Stone" }, Cells.Take(5));
+            Assert.Equal(new[] { "01_Kit_DemoNote", "", "02_Kit_Stone", "", "02_Kit_Stone" }, Cells.Take(5));
+            ClickCell(3);
+            ClickCell(5);
+            Assert.Null(Hand);
+            Assert.Equal((0, 3), (Cell(3).Count, Cell(5).Count));
 
             ClickCell(1);
             ClickCell(5);

@@ -45,6 +45,11 @@ namespace Tests
             Assert.Equal(target, (Vector2)Player.transform.position);
             Assert.Null(Find("ClickEffect(Clone)"));
             Assert.Equal(sounds, EngineHost.SoundsPlayed.Count);
+
+            p = World.ScreenPoint(new Vector2(-5, 0));
+            EngineHost.Click(p.x, p.y);
+            Assert.True(Player.Animator.GetBool("walking_vertical"));
+            Assert.True(Player.Animator.IsTriggerSet("walking_up"));
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -61,6 +66,11 @@ namespace Tests
             Find("Stone").GetComponent<ItemInteractive>().Item_description_Override = "Heavy";
             PointAt(Find("Stone"));
             Assert.Equal("Heavy", Text("DescriptionText"));
+            var ground = World.ScreenPoint(new Vector2(-2, -3.5f));
+            EngineHost.MovePointer(ground.x, ground.y);
+            EngineHost.Frame();
+            Assert.Equal(("", ""), (Text("DescriptionName"), Text("DescriptionText")));
+            Assert.Equal(Ui.MainCursor, EngineHost.Cursor);
 
             ClickOn("Stick", 1);
             Assert.True(RunUntil(() => Said == L("SaySomethingAboutItem_1")));
@@ -118,11 +128,21 @@ namespace Tests
             Assert.Equal(new[] { "01_Kit_DemoNote", "04_Kit_Sling", "" }, Cells.Take(3));
             Assert.Null(Hand);
             Assert.True(Find("CombineFx").GetComponent<ParticleSystem>().isPlaying);
+            Assert.Contains(EngineHost.SoundsPlayed, s => s.clip == "sfx_inventory_combine_items");
 
             ClickCell(2);
             ClickOn("Stone");
             Assert.True(RunUntil(() => Said == L("I_Cant_Do_It_1")));
             Assert.Equal("04_Kit_Sling", Hand);
+
+            RunUntil(() => Said == "");
+            ClickCell(3);
+            Inventory.LoadInventory(new[] { new InventoryCellData { Item = "02_Kit_Stone", Count = 2 }, new InventoryCellData { Cell = 1, Item = "03_Kit_Stick" } });
+            ClickCell(2);
+            ClickCell(1);
+            EngineHost.Run(1);
+            Assert.Equal(new[] { "02_Kit_Stone", "04_Kit_Sling" }, Cells.Take(2));
+            Assert.Equal(1, Cell(1).Count);
         }
 
         [Theory]

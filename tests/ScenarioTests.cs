@@ -167,6 +167,7 @@ namespace Tests
             var far = ScreenPoint(new Vector3(8, -2));
             EngineHost.Click(far.x, far.y);
             EngineHost.Run(0.5f);
+            Assert.False(Player.TargetReached);
             Cut("Halt").Execute();
             var at = Player.transform.position;
             EngineHost.Run(0.5f);
