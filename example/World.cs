@@ -193,6 +193,10 @@ namespace Example
             Obj("SceneSwitcher", root.transform).AddComponent<SceneSwitcher>();
             Obj("CameraController", root.transform).AddComponent<CameraController>();
 
+            var ui = Obj("InterfaceManager", root.transform);
+            var im = ui.AddComponent<InterfaceManager>();
+            var inventory = ui.AddComponent<InventoryData>();
+
             // The UI lives far from the levels, seen by its own camera: one pixel is one unit.
             var uiCamera = Obj("UICamera", root.transform, 0, 10000, -10).AddComponent<Camera>();
             uiCamera.orthographicSize = 360;
@@ -225,14 +229,13 @@ namespace Example
             var descriptionName = Label("DescriptionName", description.transform, 0, 20);
             var descriptionText = Label("DescriptionText", description.transform, 0, -20);
 
-            var inventoryData = BuildInventory(canvas, description, descriptionName, descriptionText);
+            BuildInventory(canvas, inventory);
+            inventory.Description = description;
+            inventory.DescriptionItemName = descriptionName;
+            inventory.DescriptionText = descriptionText;
             var feedback = BuildFeedbackForm(canvas, feedbackUrl);
             var menu = BuildMainMenu(canvas);
 
-            var ui = Obj("InterfaceManager", root.transform);
-            var im = ui.AddComponent<InterfaceManager>();
-            ui.AddComponent<InventoryData>();
-            CopyInventorySettings(inventoryData, ui.GetComponent<InventoryData>());
             Boxes(ui, Box("ItemMax"), Box("Inventory_is_Full"), Box("I_Cant_Do_It"));
             im.MainCursor = Cursor("MainCursor");
             im.MainCursorWithEye = Cursor("MainCursorWithEye");
@@ -259,7 +262,7 @@ namespace Example
             }));
             EngineHost.Set(im, "CameraUi", uiCamera);
             EngineHost.Set(im, "_feedbackForm", feedback);
-            im._invData = ui.GetComponent<InventoryData>();
+            im._invData = inventory;
             im._mainMenuCanvas = menu;
         }
 
@@ -283,18 +286,7 @@ namespace Example
             return pc;
         }
 
-        /// <summary>The settings InventoryData reads, on a holder that is copied onto the real one.</summary>
-        sealed class InventorySettings
-        {
-            public Transform CellsRoot;
-            public GameObject Cell;
-            public GameObject Arrows;
-            public GameObject Description;
-            public Text Name;
-            public Text Text;
-        }
-
-        static InventorySettings BuildInventory(Transform canvas, GameObject description, Text name, Text text)
+        static void BuildInventory(Transform canvas, InventoryData data)
         {
             var panel = UiObj("InventoryPanel", canvas, 0, 0, 0, 1280, 720);
             panel.tag = "Inventory";
@@ -329,21 +321,13 @@ namespace Example
                 go.AddComponent<InventoryCell>();
                 return go;
             });
-            return new InventorySettings { CellsRoot = cellsRoot.transform, Cell = cell, Arrows = arrows, Description = description, Name = name, Text = text };
-        }
-
-        static void CopyInventorySettings(InventorySettings s, InventoryData data)
-        {
             EngineHost.Set(data, "_cellsWidth", 60);
             EngineHost.Set(data, "_visibleCellsCount", 6);
             EngineHost.Set(data, "_cellPosAnimCurve", AnimationCurve.Linear(0, 0, 1, 0));
             EngineHost.Set(data, "_cellScaleAnimCurve", AnimationCurve.Linear(0, 0, 1, 0));
-            EngineHost.Set(data, "_cellsRoot", s.CellsRoot);
-            EngineHost.Set(data, "_cellObject", s.Cell);
-            EngineHost.Set(data, "_arrows", s.Arrows);
-            data.Description = s.Description;
-            data.DescriptionItemName = s.Name;
-            data.DescriptionText = s.Text;
+            EngineHost.Set(data, "_cellsRoot", cellsRoot.transform);
+            EngineHost.Set(data, "_cellObject", cell);
+            EngineHost.Set(data, "_arrows", arrows);
             data.Items = Items.Values.ToList();
         }
 
