@@ -54,14 +54,14 @@ namespace Example
                 case "rat":
                     var target = EngineHost.Find(arg);
                     if (target == null) { Console.WriteLine("no object " + arg); return true; }
-                    var p = target.GetComponentInParent<Canvas>() != null ? World.UiScreenPoint(target) : World.ScreenPoint(target.transform.position);
+                    var p = World.ScreenPoint(target);
                     EngineHost.Click(p.x, p.y, parts[0] == "at" ? 0 : 1);
                     break;
                 case "cell":
                 case "rcell":
                     var cell = GameManager.InventoryData.GetInventoryContents().FirstOrDefault(c => c.CellNumber == int.Parse(arg));
                     if (cell == null) { Console.WriteLine("no cell " + arg); return true; }
-                    var c = World.UiScreenPoint(cell.gameObject);
+                    var c = World.ScreenPoint(cell.gameObject);
                     EngineHost.Click(c.x, c.y, parts[0] == "cell" ? 0 : 1);
                     break;
                 case "key" when arg == "escape": EngineHost.Key(KeyCode.Escape); break;

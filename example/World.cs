@@ -148,9 +148,12 @@ namespace Example
         /// <summary>Where a world point shows on the screen, through the main camera.</summary>
         public static Vector2 ScreenPoint(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
-        /// <summary>Where a UI object shows on the screen, through the UI camera.</summary>
-        public static Vector2 UiScreenPoint(GameObject ui) =>
-            ui.GetComponentInParent<Canvas>().worldCamera.WorldToScreenPoint(ui.transform.position);
+        /// <summary>Where an object shows on the screen: a UI object through its canvas's camera, others through the main camera.</summary>
+        public static Vector2 ScreenPoint(GameObject target)
+        {
+            var canvas = target.GetComponentInParent<Canvas>();
+            return canvas != null ? canvas.worldCamera.WorldToScreenPoint(target.transform.position) : ScreenPoint(target.transform.position);
+        }
 
         #endregion
 

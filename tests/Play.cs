@@ -77,7 +77,7 @@ namespace Tests
         /// <summary>Clicks an object where it shows on the screen, through its camera.</summary>
         protected static void ClickOn(GameObject target, int button = 0)
         {
-            var p = target.GetComponentInParent<Canvas>() != null ? World.UiScreenPoint(target) : World.ScreenPoint(target.transform.position);
+            var p = World.ScreenPoint(target);
             EngineHost.Click(p.x, p.y, button);
         }
 
@@ -85,7 +85,7 @@ namespace Tests
 
         protected static void PointAt(GameObject target)
         {
-            var p = target.GetComponentInParent<Canvas>() != null ? World.UiScreenPoint(target) : World.ScreenPoint(target.transform.position);
+            var p = World.ScreenPoint(target);
             EngineHost.MovePointer(p.x, p.y);
             EngineHost.Frame();
         }

@@ -151,8 +151,9 @@ namespace UnityEngine
         internal static Collider2D HitUnderPointer()
         {
             var colliders = ActiveColliders();
+            var main = Camera.main;
             return Topmost(colliders.Where(x => x.c.Canvas != null), c => c.Canvas.worldCamera)
-                   ?? Topmost(colliders.Where(x => x.c.Canvas == null), c => Camera.main);
+                   ?? Topmost(colliders.Where(x => x.c.Canvas == null), c => main);
         }
 
         static List<(Collider2D c, int order)> ActiveColliders()
