@@ -211,7 +211,7 @@ namespace Example
             var dim = UiObj("DimBackground", canvas, 0, 0, -2, 1280, 720);
             dim.AddComponent<Image>().color = new Color(0, 0, 0, 0.6f);
             dim.SetActive(false);
-            var blocker = UiObj("SceneBlocker", canvas, 0, 0, 5, 1280, 720).AddComponent<BoxCollider2D>();
+            var blocker = UiObj("SceneBlocker", canvas, 0, 0, -1, 1280, 720).AddComponent<BoxCollider2D>();
 
             var fade = UiObj("Fade", canvas, 0, 0, 4, 1280, 720);
             fade.AddComponent<Image>().color = Color.black;
@@ -336,11 +336,14 @@ namespace Example
 
         static FeedbackSender BuildFeedbackForm(Transform canvas, string url)
         {
-            var form = UiObj("FeedbackForm", canvas, 0, 0, -5, 400, 300);
-            form.AddComponent<BoxCollider2D>().size = new Vector2(400, 300);
-            Label("FeedbackTitle", form.transform, 0, 120, "Feedback_Title");
-            var input = UiObj("FeedbackInput", form.transform, 0, 0, 0, 360, 160).AddComponent<InputField>();
-            var send = UiObj("FeedbackSend", form.transform, 0, -120).AddComponent<Button>();
+            // The form's own collider is the backdrop around the panel: a left click on it closes the form.
+            var form = UiObj("FeedbackForm", canvas, 0, 0, -5, 1280, 720);
+            form.AddComponent<BoxCollider2D>().size = new Vector2(1280, 720);
+            var panel = UiObj("FeedbackPanel", form.transform, 0, 0, -1, 400, 300);
+            panel.AddComponent<BoxCollider2D>().size = new Vector2(400, 300);
+            Label("FeedbackTitle", panel.transform, 0, 120, "Feedback_Title");
+            var input = UiObj("FeedbackInput", panel.transform, 0, 0, 0, 360, 160).AddComponent<InputField>();
+            var send = UiObj("FeedbackSend", panel.transform, 0, -120).AddComponent<Button>();
             Label("FeedbackSendLabel", send.transform, 0, 0, "Feedback_Send");
             var sender = form.AddComponent<FeedbackSender>();
             EngineHost.Set(sender, "_input", input);

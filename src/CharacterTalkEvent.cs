@@ -95,7 +95,7 @@ namespace LostInBardo
 				_color;
 
 			_animator = _playerTalk ?
-				GameManager.PlayerController.gameObject.GetComponent<Animator> () :
+				GameManager.PlayerController.Animator :
 				Actor.GetComponent<Animator> ();
 
 			if (_setAnimatorBool && _animator != null)

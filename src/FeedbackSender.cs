@@ -39,7 +39,7 @@ namespace LostInBardo
 
         void Update()
         {
-            if (gameObject.activeSelf && _mouseOver && Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
+            if (gameObject.activeSelf && !_mouseOver && Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))
             {
                 GameManager.InterfaceManager.ToggleFeedback(false);
             }

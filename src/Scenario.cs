@@ -85,8 +85,12 @@ namespace LostInBardo
 			}
 
 			InProgress = false;
-			// Released before onFinish, so a scenario started from onFinish blocks it again.
-			GameManager.InterfaceManager.EventInProgress = false;
+			// Released before onFinish, so a scenario started from onFinish blocks it again; a
+			// level still loading or another scenario still playing keeps it blocked.
+			if (!GameManager.InterfaceManager.LevelLoading && !FindObjectsOfType<Scenario> ().Any (s => s.InProgress))
+			{
+				GameManager.InterfaceManager.EventInProgress = false;
+			}
 
 			if (onFinish != null)
 			{

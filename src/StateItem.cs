@@ -101,6 +101,14 @@ namespace LostInBardo
 					{
 						item.ExecuteStateOnClick = state.Name;
 					}
+					var conditional = item as ConditionalState;
+					if (conditional != null)
+					{
+						if (conditional.ConditionTrueState == oldName)
+							conditional.ConditionTrueState = state.Name;
+						if (conditional.ConditionFalseState == oldName)
+							conditional.ConditionFalseState = state.Name;
+					}
 					if (item.StatesOnItemsValues == null)
 						continue;
 					for (var j = 0; j < item.StatesOnItemsValues.Count; j++)

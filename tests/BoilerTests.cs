@@ -63,10 +63,12 @@ namespace Tests
             var said = "";
             foreach (var cell in cells)
             {
+                RunUntil(() => Said == "");
                 ClickCell(cell);
                 ClickOn(_pot.gameObject);
                 EngineHost.Run(1.2f);
                 said = Said;
+                RunUntil(() => Said == "");
                 ClickCell(cell);
                 EngineHost.Run(0.1f);
             }
@@ -93,6 +95,7 @@ namespace Tests
             ClickCell(4);
             ClickOn(_pot.gameObject);
             Assert.True(RunUntil(() => Said == L("CantGetFromBoiler_1")));
+            RunUntil(() => Said == "");
             ClickCell(4);
 
             Assert.Equal(L(stew.Name), Drop(2));
@@ -108,6 +111,7 @@ namespace Tests
             ClickOn(_pot.gameObject, 1);
             Assert.True(RunUntil(() => Said == L(stew.ExamineString)));
             EngineHost.Click(640, 100, 1);
+            RunUntil(() => Said == "");
 
             ClickCell(4);
             ClickOn(_pot.gameObject);

@@ -84,10 +84,22 @@ namespace Tests
             thanks.Name = "Paid";
             Assert.True(guard.StateRename(thanks, "Thanks"));
             Assert.Equal("Paid", guard.ScenarioStates[1].StatesOnItemsValues[0]);
+            foreach (var (state, name) in new[] { (guard.ScenarioStates[4], "Grumble"), (guard.ScenarioStates[5], "Farewell") })
+            {
+                var oldName = state.Name;
+                state.Name = name;
+                guard.StateRename(state, oldName);
+            }
+            guard.SetNextState("Check");
+            ClickOn("Guard");
+            Assert.Equal(Lines(Welcome, "ItemMax_2"), Listen(3));
+            guard.Vars[0] = 0;
+            ClickOn("Guard");
+            Assert.Equal(Lines(Welcome, "02_Kit_Stone_OnTaken_2"), Listen(3));
             guard.RemoveScenarioState(guard.ScenarioStates[0]);
-            Assert.Equal(new[] { "Ask", "Paid", "Check", "Nag", "Bye" }, guard.StatesNames);
-            guard.SetNextState("Nag");
-            Assert.Equal("Nag", guard.NextState.Name);
+            Assert.Equal(new[] { "Ask", "Paid", "Check", "Grumble", "Farewell" }, guard.StatesNames);
+            guard.SetNextState("Grumble");
+            Assert.Equal("Grumble", guard.NextState.Name);
             Assert.Empty(EngineHost.Errors);
         }
 

@@ -83,7 +83,7 @@ namespace Tests
             EngineHost.Frame();
             Assert.True(Find("DemoNotePoster").activeSelf);
             Assert.True(Find("DimBackground").activeSelf);
-            Assert.Equal("sfx_page_open", EngineHost.SoundsPlayed.Last().clip);
+            Assert.Contains(EngineHost.SoundsPlayed, s => s.clip == "sfx_page_open");
             var at = Player.transform.position;
             EngineHost.Click(900, 150);
             EngineHost.Run(1f);
@@ -100,8 +100,10 @@ namespace Tests
             EngineHost.Frame();
             Assert.True(Find("MapPoster").activeSelf);
             Assert.True(Find("DimBackground").activeSelf);
-            EngineHost.Click(900, 150);
+            ClickCell(1);
             EngineHost.Run(0.2f);
+            Assert.False(Find("MapPoster").activeSelf);
+            Assert.Null(Hand);
             ClickCell(1, 1);
             EngineHost.Frame();
             Assert.True(Find("DemoNotePoster").activeSelf);

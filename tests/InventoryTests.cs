@@ -53,6 +53,7 @@ namespace Tests
             Start();
             Load(Enumerable.Range(0, 12).Select(i => (i, "03_Kit_Stick")).ToArray());
             ClickOn("Stone");
+            RunUntil(() => Said == "");
             Assert.Equal(18, Cells.Length);
             Assert.Equal("02_Kit_Stone", Cells[12]);
             Assert.True(Cell(13).gameObject.activeInHierarchy);

@@ -110,6 +110,7 @@ namespace Tests
             Assert.Equal(3, Cell(2).Count);
             Assert.Equal("3", Cell(2)._itemsCount.text);
             Assert.Equal(2, Find(name).GetComponent<ItemInteractive>().HowMany);
+            RunUntil(() => Said == "");
             ClickCell(2);
             Assert.Equal("3", Text("DraggedCount"));
         }

@@ -200,10 +200,15 @@ namespace Tests
             ClickOn("FeedbackBoard");
             EngineHost.Frame();
             Assert.True(form.activeSelf);
-            ClickOn(form);
+            ClickOn("FeedbackPanel");
             EngineHost.Frame();
             Assert.True(form.activeSelf);
             EngineHost.Click(1200, 50);
+            EngineHost.Frame();
+            Assert.False(form.activeSelf);
+            ClickOn("FeedbackBoard");
+            EngineHost.Frame();
+            ClickOn("FeedbackPanel", 1);
             EngineHost.Frame();
             Assert.False(form.activeSelf);
             ClickOn("FeedbackBoard");

@@ -91,7 +91,7 @@ namespace Tests
                 Act<InventoryControl>(s, 1, 0, null, ("_inventoryAction", InventoryAction.Show));
                 Act<GiveItemEvent>(s, 1, 0, null, ("_itemId", "03_Kit_Stick"));
                 Act<SetScenarioStateAction>(s, 1.5f, 0, guard.gameObject, ("_setNextStateTo", "Second"), ("_executeImmediately", true));
-                Act<CharacterAnimEvent>(s, 2.5f, 0, npc, ("_triggerOnStart", "Wave"), ("_changeDirection", true));
+                Act<CharacterAnimEvent>(s, 3, 0, npc, ("_triggerOnStart", "Wave"), ("_changeDirection", true));
                 var leave = Scene("Leave");
                 EngineHost.Set(wave, "_scenario", leave);
                 Act<EnterTheDoorEvent>(leave, 0, 0, null, ("_levelName", CellarScene));
@@ -141,9 +141,14 @@ namespace Tests
             Assert.Equal(new[] { L("OnTaken_2") }, Listen(0.8f));
             Assert.Equal("Second", Find("Guard").GetComponent<StateItem>().NextState.Name);
             Assert.True(Ui.Fade.Alpha < 1);
+            EngineHost.Run(0.7f);
+            Assert.True(Ui.EventInProgress);
             Assert.True(RunUntil(() => done, 1));
             Assert.Equal(-1f, Player.transform.localScale.x);
+            EngineHost.Run(0.3f);
+            Assert.True(Ui.LevelLoading && Ui.EventInProgress);
             Assert.True(RunUntil(() => EngineHost.ActiveScene == CellarScene && !Ui.LevelLoading));
+            Assert.False(Ui.EventInProgress);
             Assert.Empty(EngineHost.Errors);
         }
 
@@ -156,6 +161,7 @@ namespace Tests
             EngineHost.Run(0.5f);
             Assert.Equal("", Said);
             Assert.True(RunUntil(() => Said == L("OnTaken_2")));
+            Assert.True(Player.Animator.GetBool("Talking"));
             Assert.Equal(new Vector2(-3, -2), (Vector2)Player.transform.position);
             Assert.Equal(1f, Player.transform.localScale.x);
             EngineHost.Click(640, 100);
@@ -163,6 +169,7 @@ namespace Tests
             Assert.Contains(EngineHost.SoundsPlayed, p => p.clip == "sfx_page_close");
             EngineHost.Run(0.1f);
             Assert.Equal("", Said);
+            Assert.False(Player.Animator.GetBool("Talking"));
 
             var far = ScreenPoint(new Vector3(8, -2));
             EngineHost.Click(far.x, far.y);
