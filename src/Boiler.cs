@@ -488,7 +488,7 @@ namespace LostInBardo
                 SetCookedReceipt(cookedReceipt);
                 // Phrase state and description fallbacks are not restored; only the cooked recipe
                 // and its colour.
-                StartCoroutine (ColorizeSoupFromItem(_defaultSoupColor, cookedReceipt.SoupColor, timeOfColorizing, false));
+                _colorizeCoroutine = StartCoroutine (ColorizeSoupFromItem(_defaultSoupColor, cookedReceipt.SoupColor, timeOfColorizing, false));
             }
         } 
     }   

@@ -30,7 +30,7 @@ namespace LostInBardo
             if (Item_Interactive_Take)
                 base.Interact(inHandItem);
             else
-                ShowPoster(null);
+                ShowPoster(inHandItem);
         }
     }
 }

@@ -479,8 +479,8 @@ namespace LostInBardo {
                 Vector2 pos = CalculateWorldObjectScreenPosition(canvasRect, transformToFollow.position + offset);
                 // When the followed object is off screen on one side, the text is aligned toward
                 // that side while the bubble stays clamped at the edge.
-                if (pos.x < -canvasRect.sizeDelta.x / 2f) _mainBubble.alignment = TextAnchor.MiddleRight;
-                else if (pos.x > canvasRect.sizeDelta.x / 2f) _mainBubble.alignment = TextAnchor.MiddleLeft;
+                if (pos.x < -canvasRect.sizeDelta.x / 2f) _mainBubble.alignment = TextAnchor.MiddleLeft;
+                else if (pos.x > canvasRect.sizeDelta.x / 2f) _mainBubble.alignment = TextAnchor.MiddleRight;
                 else _mainBubble.alignment = TextAnchor.MiddleCenter;
                 _mainBubble.rectTransform.anchoredPosition = new Vector2(Mathf.Clamp(pos.x, -xPositionLimit, xPositionLimit), pos.y);
                 _mainBubble.text = phrase;

@@ -230,10 +230,8 @@ namespace LostInBardo
                             if (CellVisible(usedCell.CellNumber))
                                 PutItemToInventory(cookedItem.Item_Id, true, usedCell);
                             else
-                                ChangeOffset((usedCell.CellNumber - 1) / _visibleCellsCount,
+                                ChangeOffset((usedCell.CellNumber - 1) / _visibleCellsCount * _visibleCellsCount,
                                              () => PutItemToInventory(cookedItem.Item_Id, false, usedCell));
-
-                            GameManager.SoundDispatcher.PlaySound("Inventory_CombineItems");
                         }
                         else
                         {

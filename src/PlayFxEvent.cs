@@ -37,7 +37,7 @@ namespace LostInBardo
 
 		protected override void OnStop ()
 		{
-			DestroyImmediate (_fxPrefab);
+			DestroyImmediate (_fxPrefab.gameObject);
 		}
 	}
 }

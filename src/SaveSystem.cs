@@ -311,7 +311,7 @@ namespace LostInBardo
                 // keys during the write unless a new scene is first saved.
                 var sceneDataRaw = saveData.Scenes.ElementAt(i);
                 sceneData[SceneNameKey] = sceneDataRaw.Key;
-                foreach (var sceneItem in sceneDataRaw.Value)
+                foreach (var sceneItem in sceneDataRaw.Value.ToList())
                 {
                     JsonObject sceneItemData = new JsonObject();
                     sceneItemData[NameKey] = sceneItem.Name;

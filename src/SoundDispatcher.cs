@@ -47,6 +47,7 @@ namespace LostInBardo
         }
 
         private readonly List<AudioSource> _cachedSources = new List<AudioSource>();
+        private readonly Dictionary<AudioSource, float> _baseVolumes = new Dictionary<AudioSource, float>();
 
         private void Awake()
         {
@@ -90,8 +91,9 @@ namespace LostInBardo
                 {
                     // Scales the caller's source for this clip only. For example, a base of 0.8
                     // with SoundsVolume 0.5 plays at 0.4 and returns to 0.8 after clip.length
-                    // seconds.
-                    var baseVolume = source.volume;
+                    // seconds. A source played again meanwhile keeps its first base.
+                    if (!_baseVolumes.TryGetValue(source, out var baseVolume))
+                        _baseVolumes[source] = baseVolume = source.volume;
                     source.volume = baseVolume * SoundsVolume;
                     source.clip = clip;
                     source.Play();
@@ -108,6 +110,7 @@ namespace LostInBardo
         {
             yield return new WaitForSeconds(time);
             source.volume = volume;
+            _baseVolumes.Remove(source);
         }
 
         /// <summary>

@@ -42,8 +42,8 @@ namespace LostInBardo
 
 		public override void OnLoad(SaveValues values)
 		{
-			// Any saved string is taken as "nextState"; a missing key throws.
-			if (values.Strings != null && values.Strings.Any()) {
+			base.OnLoad(values);
+			if (values.Strings != null && values.Strings.ContainsKey("nextState")) {
 				this.NextState = this.GetScenarioState(values.Strings["nextState"]);
 			}
 		}

@@ -57,6 +57,9 @@ namespace Tests
                 (willard.BottleWithBoiledBeet, willard.BottleOldWine) = (stick, stone);
                 With(willard, ("Scenarios", new List<Scenario> { Says("SomethingNotReady_1"), Says("SomethingNotReady_2"), Says("SomethingNotReadyExamine_1") }));
                 Item<CookNPC>("Cook", "15_Cook", 6, 0);
+                var coins = Item<StateItem>("Coins", "04_Kit_Sling", 8, 3, true);
+                coins.HowMany = 2;
+                With(coins, ("_scenarioStates", new List<ScenarioState> { State("Idle") }));
             });
             foreach (var name in new[] { "Stones", "Stones", "Stones", "Sticks", "Sling" }) ClickOn(name);
         }
@@ -136,7 +139,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Characters_KuritoLaysAnEggOnWheatAndKeepsItAcrossVisits()
+        public void Characters_KuritoLaysAnEggOnWheatAndItAndAStateItemsStackKeepAcrossVisits()
         {
             Level();
             var hen = Find("Hen").GetComponent<KuritoNPC>();
@@ -174,6 +177,7 @@ namespace Tests
             Assert.Equal(Lines("CantGetFromBoiler_2"), Listen(1.5f));
             Assert.Equal("", hen.Item_description_Override);
             Assert.Equal("ChickWithEgg", hen.ExamineStringBox);
+            ClickOn("Coins");
 
             foreach (var level in new[] { CellarScene, "Yard" })
             {
@@ -182,6 +186,7 @@ namespace Tests
             }
             Assert.NotNull(Find("Egg(Clone)"));
             Assert.False(Find("Hen").GetComponent<KuritoNPC>().WaitingForWheats);
+            Assert.Equal(1, Find("Coins").GetComponent<StateItem>().HowMany);
             Assert.Empty(EngineHost.Errors);
         }
 

@@ -53,7 +53,7 @@ namespace Tests
 
             Ui.ShowPhrase("Quack", duck, Color.red, 5f, Vector3.zero);
             EngineHost.Run(0.1f);
-            Assert.Equal(TextAnchor.MiddleRight, bubble.alignment);
+            Assert.Equal(TextAnchor.MiddleLeft, bubble.alignment);
             Ui.HidePhrase();
             EngineHost.Frame();
             Assert.Equal("", Said);

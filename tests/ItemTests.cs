@@ -144,6 +144,12 @@ namespace Tests
             EngineHost.Run(1);
             Assert.Equal(new[] { "02_Kit_Stone", "04_Kit_Sling" }, Cells.Take(2));
             Assert.Equal(1, Cell(1).Count);
+
+            Inventory.LoadInventory(new[] { new InventoryCellData { Item = "02_Kit_Stone" }, new InventoryCellData { Cell = 1, Item = "03_Kit_Stick" }, new InventoryCellData { Cell = 6, Item = "04_Kit_Sling" } });
+            ClickCell(2);
+            ClickCell(1);
+            Assert.True(Cell(7).gameObject.activeInHierarchy);
+            Assert.Equal(2, Cell(7).Count);
         }
 
         [Theory]

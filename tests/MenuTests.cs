@@ -169,6 +169,7 @@ namespace Tests
             var radio = World.Obj("Radio").AddComponent<AudioSource>();
             radio.volume = 0.8f;
             sounds.PlaySound("Click", radio);
+            sounds.PlaySound("Click", radio);
             Assert.Equal(("sfx_click", 0.4f, 1f), EngineHost.SoundsPlayed.Last());
             EngineHost.Run(1.1f);
             Assert.Equal(0.8f, radio.volume);

@@ -133,7 +133,7 @@ namespace Tests
             Assert.False(Ui.EventInProgress);
             Assert.False(npc.GetBool("Talking"));
             Assert.Equal(new Vector2(0, 2), (Vector2)Camera.main.transform.position);
-            Assert.Null(npc.GetComponentInChildren<ParticleSystem>());
+            Assert.Equal(0, npc.transform.childCount);
             Assert.Equal("03_Kit_Stick", Hand);
             Assert.All(Cells, c => Assert.Equal("", c));
             Assert.True(inventory.GetCurrentAnimatorStateInfo(0).IsName("Shown"));
