@@ -1,5 +1,4 @@
 using System;
-using LostInBardo;
 using System.Collections.Generic;
 using System.Collections;
 using System.Collections.ObjectModel;

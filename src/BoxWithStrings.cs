@@ -29,9 +29,7 @@ namespace LostInBardo
 		{
 			if (this._boxIds.Contains(boxId)) {
 				var keys = new List<String>();
-				var _ = this._keys[this._boxIds.IndexOf(boxId)].Split(';');
-
-				foreach (var key in _) {
+				foreach (var key in this._keys[this._boxIds.IndexOf(boxId)].Split(';')) {
 					keys.Add(Localisation.GetString(key));
 				}
 				return keys;

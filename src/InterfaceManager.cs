@@ -185,7 +185,7 @@ namespace LostInBardo {
                     Posters.ForEach(delegate(GameObject p) { if (p.name == posterPrefab.name) { p.SetActive(true); } });
                 } else {
                     
-                    var poster = Instantiate(posterPrefab, CanvasUi.transform.position, Quaternion.identity) as GameObject;
+                    var poster = Instantiate(posterPrefab, CanvasUi.transform.position, Quaternion.identity);
                     poster.transform.SetParent(posterCanvas.transform);
                     poster.transform.localScale = new Vector3(1f, 1f, 1f);
 
@@ -509,8 +509,7 @@ namespace LostInBardo {
             var objectScreenPos = Camera.main.WorldToViewportPoint(position);
             // Viewport coordinates from 0 to 1 are mapped to canvas units centred on 0. For
             // example, x = 0.75 on an 800 wide canvas gives 600 - 400 = 200.
-            var retVal = new Vector2(objectScreenPos.x * (canvasRect.sizeDelta.x) - (canvasRect.sizeDelta.x * 0.5f), objectScreenPos.y * canvasRect.sizeDelta.y - (canvasRect.sizeDelta.y * 0.5f));
-            return retVal;
+            return new Vector2(objectScreenPos.x * canvasRect.sizeDelta.x - canvasRect.sizeDelta.x * 0.5f, objectScreenPos.y * canvasRect.sizeDelta.y - canvasRect.sizeDelta.y * 0.5f);
         }
 
         private void SetNameAndDescription(BaseItem item) {

@@ -194,8 +194,7 @@ namespace LostInBardo
                 ItemInteractive cookedItem = null;
                 foreach (var itm in Items)
                 {
-                    var composed = itm.IsCookedFromItems(currentCellItem, currentlyDragged);
-                    if (composed)
+                    if (itm.IsCookedFromItems(currentCellItem, currentlyDragged))
                     {
                         cookedItem = itm;
                         break;
@@ -249,10 +248,9 @@ namespace LostInBardo
                 else
                 {
                     // The item in the cell and the one in hand swap places, counts included.
-                    var prevItem = currentCellItem;
                     var prevCount = cell.Count;
                     cell.AddItem(currentlyDragged, GameManager.InterfaceManager.CurrentlyDraggedCount);
-                    GameManager.InterfaceManager.AddItemInHand(prevItem, prevCount);
+                    GameManager.InterfaceManager.AddItemInHand(currentCellItem, prevCount);
                     GameManager.InterfaceManager.wasDragged = true;
                     GameManager.SoundDispatcher.PlaySound("Inventory_SwipeItems");
                 }
@@ -386,7 +384,7 @@ namespace LostInBardo
         {
             var root = _cellsRoot.GetComponent<RectTransform>();
             Vector2 pos = root.anchoredPosition;
-            var newRoot = (Transform)Instantiate(_cellsRoot);
+            var newRoot = Instantiate(_cellsRoot);
             var groupInd = _cellGroups.Count;
             _cellGroups.Add(newRoot);
             newRoot.SetParent(_cellsRoot.parent);

@@ -153,7 +153,7 @@ namespace LostInBardo
 			this.WaitingForWheats = false;
 			// The egg is parented to the locator and starts with its collider off until enabled
 			// from outside.
-			this._egg = Instantiate(EggPrefab, EggLocator.position, Quaternion.identity) as GameObject;
+			this._egg = Instantiate(EggPrefab, EggLocator.position, Quaternion.identity);
 			this._egg.transform.SetParent(this.EggLocator);
 			// Layer 21 is set as given.
 			this._egg.layer = 21;

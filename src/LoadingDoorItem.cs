@@ -1,4 +1,3 @@
-using LostInBardo;
 using UnityEngine;
 
 namespace LostInBardo

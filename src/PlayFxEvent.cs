@@ -29,9 +29,7 @@ namespace LostInBardo
         {
             // The copy is placed at the template's world position with its local rotation, then
             // parented to the locator.
-            Vector3 rot = new Vector3(_fx.transform.localRotation.eulerAngles.x, _fx.transform.localRotation.eulerAngles.y, _fx.transform.localRotation.eulerAngles.z); 
-
-            _fxPrefab = Instantiate(_fx, _fx.transform.position, Quaternion.Euler(rot)) as ParticleSystem;
+            _fxPrefab = Instantiate(_fx, _fx.transform.position, Quaternion.Euler(_fx.transform.localRotation.eulerAngles));
             _fxPrefab.transform.SetParent(_locator.transform);
 		}
 

@@ -22,8 +22,7 @@ public class PlayFxbyAnimationEvent : MonoBehaviour
 	{
         // The effect takes the prefab's own local rotation as its world rotation, not the
         // locator's.
-        Vector3 rotation = new Vector3(partsysPrefab.transform.localRotation.eulerAngles.x, partsysPrefab.transform.localRotation.eulerAngles.y, partsysPrefab.transform.localRotation.eulerAngles.z);
-		ParticleSystem fx = Instantiate(partsysPrefab, _Fxlocator.transform.position, Quaternion.Euler(rotation)) as ParticleSystem;
+		ParticleSystem fx = Instantiate(partsysPrefab, _Fxlocator.transform.position, Quaternion.Euler(partsysPrefab.transform.localRotation.eulerAngles));
 		// Parenting keeps the world pose, so the effect starts at the locator and then follows it.
 		fx.transform.SetParent(_Fxlocator.transform);
 	}
@@ -35,15 +34,13 @@ public class PlayFxbyAnimationEvent : MonoBehaviour
 	/// </summary>
 	public void startFx2()
 	{
-        Vector3 rotation = new Vector3(partsysPrefab2.transform.localRotation.eulerAngles.x, partsysPrefab2.transform.localRotation.eulerAngles.y, partsysPrefab2.transform.localRotation.eulerAngles.z);
-        ParticleSystem fx = Instantiate(partsysPrefab2, _Fxlocator2.transform.position, Quaternion.Euler(rotation)) as ParticleSystem;
+        ParticleSystem fx = Instantiate(partsysPrefab2, _Fxlocator2.transform.position, Quaternion.Euler(partsysPrefab2.transform.localRotation.eulerAngles));
         fx.transform.SetParent(_Fxlocator2.transform);
 	}
 
 	public void startFx3()
 	{
-        Vector3 rotation = new Vector3(partsysPrefab3.transform.localRotation.eulerAngles.x, partsysPrefab3.transform.localRotation.eulerAngles.y, partsysPrefab3.transform.localRotation.eulerAngles.z);
-        ParticleSystem fx = Instantiate(partsysPrefab3, _Fxlocator3.transform.position, Quaternion.Euler(rotation)) as ParticleSystem;
+        ParticleSystem fx = Instantiate(partsysPrefab3, _Fxlocator3.transform.position, Quaternion.Euler(partsysPrefab3.transform.localRotation.eulerAngles));
         fx.transform.SetParent(_Fxlocator3.transform);
 	}
 }

@@ -270,8 +270,7 @@ namespace LostInBardo
             {
                 [SaveNameKey] = saveName,
                 [SaveDateKey] = saveData.Date.ToString(CultureInfo.InvariantCulture),
-                [VersionKey] = $"{string.Empty}" +
-                               $"{_versionInfo.Major}{ListSplit}" +
+                [VersionKey] = $"{_versionInfo.Major}{ListSplit}" +
                                $"{_versionInfo.Minor}{ListSplit}" +
                                $"{_versionInfo.Build}"
             };

@@ -153,7 +153,7 @@ namespace LostInBardo
 			Debug.Log("[Scenario State] Execute " + state.Name);
 			ConditionalState conditionalState = state as ConditionalState;
 			if (conditionalState != null) {
-				int index = (this.VarNames.IndexOf(conditionalState.VarName));
+				int index = this.VarNames.IndexOf(conditionalState.VarName);
 				if (index >= 0) {
 					ExecuteState(GetScenarioState(this.Vars[index] == conditionalState.VarCondition ? conditionalState.ConditionTrueState : conditionalState.ConditionFalseState));
 					return;

@@ -11,11 +11,8 @@ namespace LostInBardo
             // Each player entry spawns a new copy of the prefab at the locator's position, using
             // the prefab's own local rotation. Nothing here destroys the copies.
             ParticleSystem fxPartSystem = this.GetComponent<PlayFxbyAnimationEvent>().partsysPrefab;
-            Vector3 fxOrientation = new Vector3(fxPartSystem.transform.localRotation.eulerAngles.x,
-                fxPartSystem.transform.localRotation.eulerAngles.y,
-                fxPartSystem.transform.localRotation.eulerAngles.z);
             GameObject locator = this.GetComponent<PlayFxbyAnimationEvent>()._Fxlocator;
-            Instantiate(fxPartSystem, locator.transform.position, Quaternion.Euler(fxOrientation));
+            Instantiate(fxPartSystem, locator.transform.position, Quaternion.Euler(fxPartSystem.transform.localRotation.eulerAngles));
 
 
         }
