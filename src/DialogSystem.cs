@@ -33,13 +33,13 @@ namespace LostInBardo
             _mainBubble.transform.position = pos;
             _mainBubble.color = color;
 
-            float startTime = 0;
+            float elapsed = 0;
 
             // The timer counts scaled time, so the text stays up while the time scale is zero; a
             // time of zero or less clears it at once.
-            while (startTime < timeToDisp)
+            while (elapsed < timeToDisp)
             {
-                startTime += Time.deltaTime;
+                elapsed += Time.deltaTime;
                 yield return null;
             }
 

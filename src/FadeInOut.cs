@@ -39,8 +39,8 @@ namespace LostInBardo
 
         public void SetAlpha(float a)
         {
-            var t = GetComponent<Image>();
-            t.color = new Color(t.color.r, t.color.g, t.color.b, a);
+            var image = GetComponent<Image>();
+            image.color = new Color(image.color.r, image.color.g, image.color.b, a);
         }
 
         IEnumerator FadeCoroutine(FadeDirection direction, float time, bool forceFadeSettings, System.Action action = null)

@@ -260,10 +260,10 @@ namespace LostInBardo {
                 if (CurrentlyMouseOver == null || isDoor) {
 
                     Vector3 mouseWorldCoords = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    var pointInPolyformCol = _groundCollider.OverlapPoint(new Vector2(mouseWorldCoords.x, mouseWorldCoords.y));
+                    var pointInGround = _groundCollider.OverlapPoint(new Vector2(mouseWorldCoords.x, mouseWorldCoords.y));
                     // A click counts only when it lands inside the ground polygon or on a door;
                     // anything else is ignored.
-                    if (!pointInPolyformCol && !isDoor) return;
+                    if (!pointInGround && !isDoor) return;
                     if (isDoor) {
                         _playerController.TargetDoor = CurrentlyMouseOver.GetComponent<EnterTheDoor>();
                         _playerController.TargetPos = CurrentlyMouseOver.transform.position;
@@ -293,14 +293,14 @@ namespace LostInBardo {
             // Each entry is the cross product of the edge from poly[i] to poly[i+1] with the
             // vector from poly[i] to the point, one entry per edge, the closing edge back to
             // poly[0] included.
-            List<float> pos = poly.Skip(1).Append(poly[0]).Select((p, i) => (point.y - poly[i].y) * (p.x - poly[i].x) - (point.x - poly[i].x) * (p.y - poly[i].y)).ToList();
+            List<float> crossProducts = poly.Skip(1).Append(poly[0]).Select((p, i) => (point.y - poly[i].y) * (p.x - poly[i].x) - (point.x - poly[i].x) * (p.y - poly[i].y)).ToList();
             // A zero cross product means the point lies on the line through an edge; that edge
             // is left out and the others decide.
-            pos.RemoveAll(p => p == 0);
+            crossProducts.RemoveAll(p => p == 0);
             // The point counts as inside only while every edge keeps the same sign; a single sign
             // change between neighbours returns false, so this holds only for convex polygons.
-            for (int i = 1; i < pos.Count(); i++) {
-                if (pos[i] * pos[i - 1] < 0)
+            for (int i = 1; i < crossProducts.Count; i++) {
+                if (crossProducts[i] * crossProducts[i - 1] < 0)
                     return false;
             }
             return true;
@@ -325,8 +325,8 @@ namespace LostInBardo {
 
         private void DragObject() {
             if (_currentlyDragged != null) {
-                Vector3 Position = CameraUi.ScreenToWorldPoint(Input.mousePosition);
-                _draggedObject.transform.position = new Vector3(Position.x, Position.y, 0);
+                Vector3 position = CameraUi.ScreenToWorldPoint(Input.mousePosition);
+                _draggedObject.transform.position = new Vector3(position.x, position.y, 0);
             }
         }
 
@@ -475,7 +475,7 @@ namespace LostInBardo {
             float xPositionLimit = canvasRect.sizeDelta.x / 2f - (_mainBubble.rectTransform.sizeDelta.x / 2f) * _mainBubble.rectTransform.localScale.x;
             foreach(string phrase in text){
                 _skipTextBubble = false;
-                float startTime = 0;
+                float elapsed = 0;
                 Vector2 pos = CalculateWorldObjectScreenPosition(canvasRect, transformToFollow.position + offset);
                 // When the followed object is off screen on one side, the text is aligned toward
                 // that side while the bubble stays clamped at the edge.
@@ -488,8 +488,8 @@ namespace LostInBardo {
                 // The yield lets a click from the same frame that set _skipTextBubble earlier pass
                 // before the timing loop checks it.
                 yield return null;
-                while (startTime < timeToDisp && !_skipTextBubble) {
-                    startTime += Time.deltaTime;
+                while (elapsed < timeToDisp && !_skipTextBubble) {
+                    elapsed += Time.deltaTime;
                     Vector2 worldObjectScreenPosition = CalculateWorldObjectScreenPosition(canvasRect, transformToFollow.position + offset);
                     _mainBubble.rectTransform.anchoredPosition = new Vector2(Mathf.Clamp(worldObjectScreenPosition.x, -xPositionLimit, xPositionLimit), worldObjectScreenPosition.y);
                     yield return null;

@@ -86,7 +86,7 @@ namespace LostInBardo
 
         public PutToInventoryResult PutItemToInventory(string id, bool animated = false, InventoryCell usedCell = null, int count = 1)
         {
-            var item = Items.Find(item_prop => item_prop.Item_Id == id);
+            var item = Items.Find(it => it.Item_Id == id);
             GameManager.InterfaceManager.wasDragged = false;
             // Looks up a cell before the null check below, so an id missing from Items fails here
             // rather than reaching that check.
@@ -126,10 +126,10 @@ namespace LostInBardo
 
         public bool UseItem(string id)
         {
-            var inv_cell = _inventory.Find(inv_cell => inv_cell.ItemId == id);
-            if (inv_cell != null)
+            var cell = _inventory.Find(it => it.ItemId == id);
+            if (cell != null)
             {
-                inv_cell.AnimateUseItem();
+                cell.AnimateUseItem();
                 return true;
             }
             return false;

@@ -39,9 +39,9 @@ namespace LostInBardo
             }
             else if (Item_Interactive_Take)
             {
-                var _txtBox = GetComponent<BoxWithStrings>();
-                if (_txtBox)
-                    GameManager.InterfaceManager.ShowMainCharacterPhrase(_txtBox.GetNextString("OnTaken"), OnTakenPhraseDelay);
+                var strings = GetComponent<BoxWithStrings>();
+                if (strings)
+                    GameManager.InterfaceManager.ShowMainCharacterPhrase(strings.GetNextString("OnTaken"), OnTakenPhraseDelay);
 
                 GameManager.InterfaceManager.MoveToInventory(this);
             }

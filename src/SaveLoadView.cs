@@ -87,10 +87,10 @@ namespace LostInBardo
             }
 
             if (_autosave == null) return;
-            var rval = GameManager.SaveSystem.Autosave;
-            if (rval != null && rval.Scenes.Count > 0)
+            var autosave = GameManager.SaveSystem.Autosave;
+            if (autosave != null && autosave.Scenes.Count > 0)
             {
-                _autosave.text = rval != null ? String.Format(_saveName, _autosaveText, rval.Date) : _autosaveText;
+                _autosave.text = autosave != null ? String.Format(_saveName, _autosaveText, autosave.Date) : _autosaveText;
             }
             else
             {

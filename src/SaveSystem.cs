@@ -400,51 +400,51 @@ namespace LostInBardo
 
             // Every listed key is read with its stored prefix; an empty entry is passed over and
             // the saves listed after it are still loaded.
-            foreach (var saveFile in saveList)
+            foreach (var saveKey in saveList)
             {
-                var saveData = PlayerPrefs.GetString(saveFile, string.Empty);
+                var saveData = PlayerPrefs.GetString(saveKey, string.Empty);
                 if (string.IsNullOrEmpty(saveData))
                 {
                     Debug.LogError("Save file is empty");
                     continue;
                 }
                 var save = JsonNode.ParseJsonString(saveData);
-                var saveFile1 = new SaveFile {Version = new VersionInfo()};
+                var saveFile = new SaveFile {Version = new VersionInfo()};
                 // A save without a version keeps 0|0|0, which counts as older than any build with
                 // a non-zero major or minor.
                 if (save.ContainsKey(VersionKey))
                 {
                     var version = save[VersionKey].ToString().Split(ListSplit);
-                    saveFile1.Version.Major = Convert.ToInt32(version[0]);
-                    saveFile1.Version.Minor = Convert.ToInt32(version[1]);
-                    saveFile1.Version.Build = Convert.ToInt32(version[2]);
+                    saveFile.Version.Major = Convert.ToInt32(version[0]);
+                    saveFile.Version.Minor = Convert.ToInt32(version[1]);
+                    saveFile.Version.Build = Convert.ToInt32(version[2]);
                 }
 
                 // Drops only saves older than the running build: a lower major, or the same major
                 // and a lower minor; file 2|0|x under build 1|3 is kept.
-                if (saveFile1.Version.Major < _versionInfo.Major || saveFile1.Version.Major == _versionInfo.Major && saveFile1.Version.Minor < _versionInfo.Minor)
+                if (saveFile.Version.Major < _versionInfo.Major || saveFile.Version.Major == _versionInfo.Major && saveFile.Version.Minor < _versionInfo.Minor)
                     //skip older save files
                     continue;
 
                 var saveName = save[SaveNameKey];
                 // Add throws if two stored saves share the same inner name.
-                _saveList.Add(saveName, saveFile1);
-                saveFile1.Name = saveName;
-                saveFile1.Date = Convert.ToDateTime(save[SaveDateKey].ToString(), CultureInfo.InvariantCulture);
+                _saveList.Add(saveName, saveFile);
+                saveFile.Name = saveName;
+                saveFile.Date = Convert.ToDateTime(save[SaveDateKey].ToString(), CultureInfo.InvariantCulture);
 
-                saveFile1.LastPosition = JsonUtility.FromJson<Vector3>(save[LastPosKey]);
-                saveFile1.LastScale = JsonUtility.FromJson<Vector3>(save[LastScaleKey]);
-                saveFile1.LastScene = save[LastSceneKey];
+                saveFile.LastPosition = JsonUtility.FromJson<Vector3>(save[LastPosKey]);
+                saveFile.LastScale = JsonUtility.FromJson<Vector3>(save[LastScaleKey]);
+                saveFile.LastScene = save[LastSceneKey];
                 if (save.ContainsKey(PlayerAnimatorStateKey))
-                    saveFile1.PlayerAnimatorStateHash = save[PlayerAnimatorStateKey];
+                    saveFile.PlayerAnimatorStateHash = save[PlayerAnimatorStateKey];
                 else
-                    saveFile1.PlayerAnimatorStateHash = string.Empty;
+                    saveFile.PlayerAnimatorStateHash = string.Empty;
 
 
                 foreach (JsonNode sceneItem in (JsonArray)save[DataKey])
                 {
                     var sceneData = new List<SaveValues>();
-                    saveFile1.Scenes.Add(sceneItem[SceneNameKey], sceneData);
+                    saveFile.Scenes.Add(sceneItem[SceneNameKey], sceneData);
                     sceneData.AddRange(((JsonArray) sceneItem[SceneItemsDataKey]).Select(itemData =>
                         (itemData, ints: ((JsonArray) itemData[IntsKey]).ToDictionary(
                             node => (string) node[NameKey], node => (int) node[DataKey]))
@@ -471,11 +471,11 @@ namespace LostInBardo
                             }));
                 }
 
-                saveFile1.Inventory.Clear();
+                saveFile.Inventory.Clear();
                 // Cells with an empty item name are not restored.
                 foreach (var item in ((JsonArray) save[InventoryDataKey]).Where(item =>
                     !string.IsNullOrEmpty(item[NameKey])))
-                    saveFile1.Inventory.Add(new InventoryCellData
+                    saveFile.Inventory.Add(new InventoryCellData
                     {
                         Cell = item[MetaKey],
                         Item = item[NameKey],

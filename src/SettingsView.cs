@@ -19,7 +19,7 @@ namespace LostInBardo
             _soundVolume.value = GameManager.SoundDispatcher.SoundsVolume;
             _fullscreenToggle.isOn = Screen.fullScreen;
 
-            _musicVolume.onValueChanged.AddListener(OnMusciVolumeChanged);
+            _musicVolume.onValueChanged.AddListener(OnMusicVolumeChanged);
             _soundVolume.onValueChanged.AddListener(OnSoundVolumeChanged);
             _fullscreenToggle.onValueChanged.AddListener(OnFullscreenChanged);
         }
@@ -31,7 +31,7 @@ namespace LostInBardo
             Screen.fullScreen = _fullscreenToggle.isOn;
         }
 
-        void OnMusciVolumeChanged(float vol)
+        void OnMusicVolumeChanged(float vol)
         {
             GameManager.SoundDispatcher.MusicVolume = vol;
         }

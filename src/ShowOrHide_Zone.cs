@@ -46,26 +46,25 @@ namespace LostInBardo
         }
 
         /// <summary>
-        /// The speed argument is used as a duration in seconds. Entering takes the cover from black
-        /// to clear.
+        /// The duration is in seconds. Entering takes the cover from black to clear.
         /// </summary>
-        public IEnumerator FadeIn(float speed)
+        public IEnumerator FadeIn(float duration)
         {
-            yield return StartCoroutine(Fade(fadePicture, speed, Color.black, Color.clear));
+            yield return StartCoroutine(Fade(fadePicture, duration, Color.black, Color.clear));
         }
 
-        public IEnumerator FadeOut(float speed)
+        public IEnumerator FadeOut(float duration)
         {
-            yield return StartCoroutine(Fade(fadePicture, speed, Color.clear, Color.black));
+            yield return StartCoroutine(Fade(fadePicture, duration, Color.clear, Color.black));
         }
 
         /// <summary>
         /// Skips when the colour is already at the target. Otherwise the first frame jumps to
         /// startColor. The clamp makes the last frame land exactly on endColor.
         /// </summary>
-        private IEnumerator Fade(SpriteRenderer mat, float duration, Color startColor, Color endColor)
+        private IEnumerator Fade(SpriteRenderer picture, float duration, Color startColor, Color endColor)
         {
-            if (mat.color == endColor)
+            if (picture.color == endColor)
                 yield break;
             float start = Time.time;
             float elapsed = 0f;
@@ -73,7 +72,7 @@ namespace LostInBardo
             {
                 elapsed = Time.time - start;
                 float normalisedTime = Mathf.Clamp(elapsed / duration, 0f, 1f);
-                mat.color = Color.Lerp(startColor, endColor, normalisedTime);
+                picture.color = Color.Lerp(startColor, endColor, normalisedTime);
                 yield return null;
             }
         }
