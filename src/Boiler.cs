@@ -316,7 +316,7 @@ namespace LostInBardo
         void BoilerBump(ItemInteractive item, BoilerReceipt receipt) {
             ShakeBoiler();
 
-            Color newColor = new Color(0,0,0);
+            Color newColor = Color.black;
 
             if (receipt != null)
             {

@@ -8,7 +8,7 @@ namespace LostInBardo
     /// </summary>
     public class CameraController : MonoBehaviour
     {
-        private const float HeightOffset = 4f;
+        public const float HeightOffset = 4f;
 
         private Transform _target;
         private bool _targetSet;

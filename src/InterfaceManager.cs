@@ -187,7 +187,7 @@ namespace LostInBardo {
                     
                     var poster = Instantiate(posterPrefab, CanvasUi.transform.position, Quaternion.identity);
                     poster.transform.SetParent(posterCanvas.transform);
-                    poster.transform.localScale = new Vector3(1f, 1f, 1f);
+                    poster.transform.localScale = Vector3.one;
 
                     poster.name = posterPrefab.name;
                     Posters.Add(poster);
@@ -276,7 +276,7 @@ namespace LostInBardo {
                         return;
                     }
                     
-                    Instantiate(pointerFX, new Vector3(mouseWorldCoords.x, mouseWorldCoords.y, 10), Quaternion.Euler(0f, 0f, 0f));
+                    Instantiate(pointerFX, new Vector3(mouseWorldCoords.x, mouseWorldCoords.y, 10), Quaternion.identity);
                     GameManager.SoundDispatcher.PlaySound("Click");
                 }
             }
@@ -331,7 +331,7 @@ namespace LostInBardo {
         }
 
         void playLastTakenFx(ItemInteractive item) {
-            Instantiate(lastItemFX, item.transform.position, Quaternion.Euler(0f, 0f, 0f));
+            Instantiate(lastItemFX, item.transform.position, Quaternion.identity);
         }
 
         public void ToggleFeedback(bool toggle) {

@@ -155,7 +155,6 @@ namespace LostInBardo
 			// from outside.
 			this._egg = Instantiate(EggPrefab, EggLocator.position, Quaternion.identity);
 			this._egg.transform.SetParent(this.EggLocator);
-			// Layer 21 is set as given.
 			this._egg.layer = 21;
 			this.EggColliderDisable();
 			_animator.SetBool("EggPlanted", true);

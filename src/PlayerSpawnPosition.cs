@@ -35,7 +35,7 @@ namespace LostInBardo
 
             // The camera sits 4 units above the player and keeps its depth. A player at (2, 1)
             // puts the camera at (2, 5, z).
-            Camera.main.transform.position = new Vector3(playerPos.x, playerPos.y + 4, Camera.main.transform.position.z);
+            Camera.main.transform.position = new Vector3(playerPos.x, playerPos.y + CameraController.HeightOffset, Camera.main.transform.position.z);
         }
     }
 }
